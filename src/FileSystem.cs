@@ -61,7 +61,7 @@ public static class FileSystem
       {
          //Create admin rules
          dirSecurity.AddAccessRule( new
-         FileSystemAccessRule( "SYSTEM",
+         FileSystemAccessRule( "NT AUTHORITY\\SYSTEM",
                      FileSystemRights.ReadAndExecute,
                      InheritanceFlags.ContainerInherit |
                      InheritanceFlags.ObjectInherit,

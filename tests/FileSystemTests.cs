@@ -20,6 +20,15 @@ public class FileSystemTests : IDisposable
    }
 
    [Fact]
+   public void CreateSecureDirectoryForKnownUsersOnly()
+   {
+      Assert.Equal( 1, FileSystem.CreateSecureDirectory( dir + "secure", new[] { "BUILTIN\\Administrators", "BUILTIN\\Users" } ) );
+      Assert.True( Directory.Exists( dir + "secure" ) );
+      Assert.Equal( 0, FileSystem.CreateSecureDirectory( dir + "other", new[] { "no-such-user-x1" } ) );
+      Assert.False( Directory.Exists( dir + "other" ) );
+   }
+
+   [Fact]
    public void CreateShortCutWritesLinkAndRefusesMissingTarget()
    {
       string target = dir + "cash.exe";
