@@ -12,6 +12,7 @@ public class ManagementTests : TempFolderTest
       File.WriteAllText( dir + "bin/cash.exe", "" );
       File.WriteAllText( dir + "releases.xml",
          "<?xml version=\"1.0\"?>\n<releases>\n" +
+         " <release id=\"0.8\"><shortcuts/></release>\n <release id=\"0.9\"/>\n" +
          " <release id=\"1.0\"><shortcuts><shortcut id=\"old\" target=\"bin\\cash.exe\" args=\"\" descr=\"\"/></shortcuts></release>\n" +
          " <release id=\"2.0\"><shortcuts>\n" +
          "  <shortcut id=\"run\" target=\"bin\\cash.exe\" args=\"-run\" descr=\"Run\"/>\n" +
@@ -29,6 +30,10 @@ public class ManagementTests : TempFolderTest
       Assert.False( File.Exists( dir + "old.lnk" ) );
 
       Assert.Equal( 0, Management.SetReleaseData( "9.9", dir, dir + "releases.xml" ) );
+      // A release without shortcuts does not make the next release's.
+      Assert.Equal( 0, Management.SetReleaseData( "0.8", dir, dir + "releases.xml" ) );
+      Assert.Equal( 0, Management.SetReleaseData( "0.9", dir, dir + "releases.xml" ) );
+      Assert.False( File.Exists( dir + "old.lnk" ) );
       Assert.Equal( 0, Management.SetReleaseData( "3.0", dir, dir + "releases.xml" ) );
       Assert.False( File.Exists( dir + "late.lnk" ) );
    }
