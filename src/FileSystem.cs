@@ -53,12 +53,13 @@ public static class FileSystem
    {
       int result = 1;
       DirectoryInfo dirInfo = new DirectoryInfo( aPath );
-      // The security object starts empty, so the directory gets only the rules added below: SYSTEM
-      // may read and execute, and each listed user gets full control; both are inherited by
-      // subfolders and files.
+      // The rules are protected from inheritance, so the directory gets only the rules added
+      // below, not its parent's: SYSTEM may read and execute, and each listed user gets full
+      // control; both are inherited by subfolders and files.
       DirectorySecurity dirSecurity = new DirectorySecurity();
       try
       {
+         dirSecurity.SetAccessRuleProtection( true, false );
          //Create admin rules
          dirSecurity.AddAccessRule( new
          FileSystemAccessRule( "NT AUTHORITY\\SYSTEM",
@@ -77,8 +78,12 @@ public static class FileSystem
                         PropagationFlags.None,
                         AccessControlType.Allow ) );
          }
-         // The access rules are applied only if this call creates the directory; an existing
-         // directory keeps its current permissions and is still hidden.
+         // CreateDirectory applies the rules only to a directory it creates, so an existing
+         // directory gets them here.
+         if( dirInfo.Exists )
+         {
+            dirInfo.SetAccessControl( dirSecurity );
+         }
          Directory.CreateDirectory( aPath, dirSecurity );
          hideDirectory( aPath );
       }

@@ -34,6 +34,8 @@ public class FileSystemTests : TempFolderTest
    {
       Assert.Equal( 1, FileSystem.CreateSecureDirectory( dir + "secure", new[] { "BUILTIN\\Administrators", "BUILTIN\\Users" } ) );
       Assert.True( Directory.Exists( dir + "secure" ) );
+      // Mono cannot set the rules of an existing folder, so it is not reported as secured.
+      Assert.Equal( 0, FileSystem.CreateSecureDirectory( dir + "secure", new[] { "BUILTIN\\Users" } ) );
       Assert.Equal( 0, FileSystem.CreateSecureDirectory( dir + "other", new[] { "no-such-user-x1" } ) );
       Assert.False( Directory.Exists( dir + "other" ) );
    }
