@@ -372,9 +372,7 @@ public static class FileSystem
                removeReadOnly( aPath );
                using( StreamWriter sw = new StreamWriter( aPath ) )
                {
-                  // WriteLine adds a trailing newline, so each rewrite makes the file one line
-                  // break longer.
-                  sw.WriteLine( aData );
+                  sw.Write( aData );
                   sw.Close();
                }
             }
@@ -578,18 +576,17 @@ public static class FileSystem
    {
       List<string> resultList = new List<string>();
       // Matching runs on a copy, so the returned entries keep their original case while the test
-      // uses lower case.
+      // ignores it.
       List<string> aListTmp = new List<string>( aSrcList );
       bool isMatching = false;
 
-      // If aRgxRemove is NOT case sensitive, convert aListTmp and aRgxRemoveList to all lower case.
-      // AND convert aRgxRemoveList to all lower case.
+      // If aRgxRemove is NOT case sensitive, convert aListTmp to all lower case
+      // AND make each pattern of aRgxRemoveList ignore case; lowering the patterns would turn
+      // escapes such as \D or \S into \d or \s.
       if( isCaseSensitive == false )
       {
          aListTmp = aListTmp.ConvertAll( it => it.ToLowerInvariant() );
-         // Lowering the patterns also changes escapes such as \D or \S into \d or \s, which
-         // changes their meaning.
-         aRgxRemoveList = aRgxRemoveList.ConvertAll( it => it.ToLowerInvariant() );
+         aRgxRemoveList = aRgxRemoveList.ConvertAll( it => "(?i)" + it );
       }
 
       // Iterate through each list 

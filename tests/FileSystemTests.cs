@@ -110,10 +110,10 @@ public class FileSystemTests : TempFolderTest
    {
       File.WriteAllText( dir + "f.txt", "${A} x ${B}" );
       Assert.Equal( 2, FileSystem.ReplaceTokensInFile( dir + "f.txt", "\\$\\{(.+?)\\}", "v" ) );
-      Assert.Equal( "v x v" + System.Environment.NewLine, File.ReadAllText( dir + "f.txt" ) );
+      Assert.Equal( "v x v", File.ReadAllText( dir + "f.txt" ) );
 
       Assert.Equal( 0, FileSystem.ReplaceTokensInFile( dir + "f.txt", "\\$\\{(.+?)\\}", "w" ) );
-      Assert.Equal( "v x v" + System.Environment.NewLine, File.ReadAllText( dir + "f.txt" ) );
+      Assert.Equal( "v x v", File.ReadAllText( dir + "f.txt" ) );
    }
 
    [Fact]
