@@ -95,11 +95,10 @@ public static class Management
       int result = 0;
 
       // Parse to the first 'shortcut' node.  
-      bool doParse = true;
       // Moves the reader into this release's "shortcuts" element; the loop below then leaves at
       // its end tag. A release without shortcuts, or with an empty element, is not parsed, so the
       // reader does not go on into the next release.
-      doParse = aXmlReader.ReadToDescendant( "shortcuts" ) && !aXmlReader.IsEmptyElement;
+      bool doParse = aXmlReader.ReadToDescendant( "shortcuts" ) && !aXmlReader.IsEmptyElement;
 
       while( doParse && aXmlReader.Read() )
       {
