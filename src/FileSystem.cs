@@ -128,20 +128,20 @@ public static class FileSystem
    {
       List<string> result = null;
       List<string> resultTemp;
-      string aPathTemp = aPath;
+      string pathTemp = aPath;
       // The trailing separator makes the Replace below strip "dir\" and not only "dir", so callers
       // get bare names, e.g. "C:\a" gives "sub" for "C:\a\sub".
-      if( !aPathTemp.EndsWith( Path.DirectorySeparatorChar.ToString() ) )
+      if( !pathTemp.EndsWith( Path.DirectorySeparatorChar.ToString() ) )
       {
-         aPathTemp = aPathTemp + Path.DirectorySeparatorChar;
+         pathTemp = pathTemp + Path.DirectorySeparatorChar;
       }
 
-      if( Directory.Exists( aPathTemp ) )
+      if( Directory.Exists( pathTemp ) )
       {
-         resultTemp = new List<string>( Directory.GetDirectories( aPathTemp ) );
+         resultTemp = new List<string>( Directory.GetDirectories( pathTemp ) );
          // Replace removes every occurrence of the prefix, not just the leading one; a name that
          // repeats the parent path text would be shortened further.
-         resultTemp = resultTemp.ConvertAll( it => it.Replace( aPathTemp, "" ) );
+         resultTemp = resultTemp.ConvertAll( it => it.Replace( pathTemp, "" ) );
 
          result = new List<string>();
          if( aRgxIgnoreList != null )
@@ -171,18 +171,18 @@ public static class FileSystem
    {
       List<string> result = null;
       List<string> resultTemp;
-      string aPathTemp = aPath;
-      if( !aPathTemp.EndsWith( Path.DirectorySeparatorChar.ToString() ) )
+      string pathTemp = aPath;
+      if( !pathTemp.EndsWith( Path.DirectorySeparatorChar.ToString() ) )
       {
-         aPathTemp = aPathTemp + Path.DirectorySeparatorChar;
+         pathTemp = pathTemp + Path.DirectorySeparatorChar;
       }
 
-      if( Directory.Exists( aPathTemp ) )
+      if( Directory.Exists( pathTemp ) )
       {
-         resultTemp = new List<string>( Directory.GetFiles( aPathTemp ) );
+         resultTemp = new List<string>( Directory.GetFiles( pathTemp ) );
          // Same prefix stripping as GetDirectories: the names are returned without their
          // directory.
-         resultTemp = resultTemp.ConvertAll( it => it.Replace( aPathTemp, "" ) );
+         resultTemp = resultTemp.ConvertAll( it => it.Replace( pathTemp, "" ) );
 
          result = new List<string>();
          if( aRgxIgnoreList != null )
@@ -349,21 +349,21 @@ public static class FileSystem
 
       if( File.Exists( aPath ) )
       {
-         string aData = "";
+         string data = "";
          using( StreamReader sr = new StreamReader( aPath ) )
          {
-            aData = sr.ReadToEnd();
+            data = sr.ReadToEnd();
             sr.Close();
          }
          {
-            MatchCollection aMatches = Regex.Matches( aData, aRegExPattern );
+            MatchCollection matches = Regex.Matches( data, aRegExPattern );
 
-            foreach( Match aMatch in aMatches )
+            foreach( Match match in matches )
             {
                // String.Replace replaces every copy of the matched text, so a repeated match is
                // replaced on its first pass and the count still grows for each match, e.g. two
                // "${A}" count as 2.
-               aData = aData.Replace( aMatch.Value, aNewToken );
+               data = data.Replace( match.Value, aNewToken );
                ++result;
             }
 
@@ -372,7 +372,7 @@ public static class FileSystem
                removeReadOnly( aPath );
                using( StreamWriter sw = new StreamWriter( aPath ) )
                {
-                  sw.Write( aData );
+                  sw.Write( data );
                   sw.Close();
                }
             }
@@ -577,26 +577,26 @@ public static class FileSystem
       List<string> resultList = new List<string>();
       // Matching runs on a copy, so the returned entries keep their original case while the test
       // ignores it.
-      List<string> aListTmp = new List<string>( aSrcList );
+      List<string> listTmp = new List<string>( aSrcList );
       bool isMatching = false;
 
-      // If aRgxRemove is NOT case sensitive, convert aListTmp to all lower case
+      // If aRgxRemove is NOT case sensitive, convert listTmp to all lower case
       // AND make each pattern of aRgxRemoveList ignore case; lowering the patterns would turn
       // escapes such as \D or \S into \d or \s.
       if( isCaseSensitive == false )
       {
-         aListTmp = aListTmp.ConvertAll( it => it.ToLowerInvariant() );
+         listTmp = listTmp.ConvertAll( it => it.ToLowerInvariant() );
          aRgxRemoveList = aRgxRemoveList.ConvertAll( it => "(?i)" + it );
       }
 
       // Iterate through each list 
-      for( int i = 0; i < aListTmp.Count; i++ )
+      for( int i = 0; i < listTmp.Count; i++ )
       {
          // isMatching holds the result of the last pattern tried; the break stops at the first
          // pattern that matches.
          for( int j = 0; j < aRgxRemoveList.Count; j++ )
          {
-            isMatching = System.Text.RegularExpressions.Regex.IsMatch( aListTmp[i], aRgxRemoveList[j] );
+            isMatching = System.Text.RegularExpressions.Regex.IsMatch( listTmp[i], aRgxRemoveList[j] );
             if( isMatching == true )
             {
                break;
