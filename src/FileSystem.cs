@@ -355,26 +355,24 @@ public static class FileSystem
             data = sr.ReadToEnd();
             sr.Close();
          }
+         MatchCollection matches = Regex.Matches( data, aRegExPattern );
+
+         foreach( Match match in matches )
          {
-            MatchCollection matches = Regex.Matches( data, aRegExPattern );
+            // String.Replace replaces every copy of the matched text, so a repeated match is
+            // replaced on its first pass and the count still grows for each match, e.g. two
+            // "${A}" count as 2.
+            data = data.Replace( match.Value, aNewToken );
+            ++result;
+         }
 
-            foreach( Match match in matches )
+         if( result > 0 )
+         {
+            removeReadOnly( aPath );
+            using( StreamWriter sw = new StreamWriter( aPath ) )
             {
-               // String.Replace replaces every copy of the matched text, so a repeated match is
-               // replaced on its first pass and the count still grows for each match, e.g. two
-               // "${A}" count as 2.
-               data = data.Replace( match.Value, aNewToken );
-               ++result;
-            }
-
-            if( result > 0 )
-            {
-               removeReadOnly( aPath );
-               using( StreamWriter sw = new StreamWriter( aPath ) )
-               {
-                  sw.Write( data );
-                  sw.Close();
-               }
+               sw.Write( data );
+               sw.Close();
             }
          }
       }
@@ -596,7 +594,7 @@ public static class FileSystem
          // pattern that matches.
          for( int j = 0; j < aRgxRemoveList.Count; j++ )
          {
-            isMatching = System.Text.RegularExpressions.Regex.IsMatch( listTmp[i], aRgxRemoveList[j] );
+            isMatching = Regex.IsMatch( listTmp[i], aRgxRemoveList[j] );
             if( isMatching == true )
             {
                break;

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Xml;
-using Cash.CoreUtils;
 
 
 namespace Cash.CoreUtils
@@ -108,8 +107,7 @@ public static class Management
                if( aXmlReader.Name == "shortcut" )
                {
                   Shortcut shortcut = new Shortcut();
-                  string shortcutTarget;
-                  shortcutTarget = aXmlReader.GetAttribute( "target" );
+                  string shortcutTarget = aXmlReader.GetAttribute( "target" );
                   // Only this exact target is treated as relative to the root, so aRootPath must
                   // end with a separator, e.g. "C:\app\" gives "C:\app\bin\cash.exe"; other
                   // targets are used as written.
